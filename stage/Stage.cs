@@ -30,9 +30,10 @@ public static class Stage
             string line;
             if (!lines.TryDequeue(out line))
                 return null;
-            if (line == null)
-                Application.Quit();
-            return line == null ? null : Command(line);
+            if (line != null)
+                return Command(line);
+            Application.Quit();
+            return null;
         });
     }
 

@@ -25,8 +25,8 @@ namespace UnityEngine
     /// <summary>A perspective camera at its transform.</summary>
     public class Camera : Behaviour
     {
+        const float fieldOfView = 60;
         public float farClipPlane = 1000;
-        public float fieldOfView = 60;
 
         /// <summary>Maps a screen pixel, from the bottom left, at a distance z to a world point.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -88,18 +88,10 @@ namespace UnityEngine
         {
             if (obj == null)
                 return;
-            var gameObject = obj as GameObject;
-            if (gameObject != null)
-            {
-                gameObject.transform.parent = null;
-                Player.scene.Remove(gameObject);
-                gameObject.Kill();
-            }
-            else
-            {
-                ((Component)obj).gameObject.components.Remove((Component)obj);
-                obj.destroyed = true;
-            }
+            var gameObject = (GameObject)obj;
+            gameObject.transform.parent = null;
+            Player.scene.Remove(gameObject);
+            gameObject.Kill();
         }
     }
 
