@@ -16,7 +16,7 @@ public class PuppetTests : StageTest
     }
 
     /// <summary>Sends a reading, acceleration then rotation, waits until the server has it, and steps.</summary>
-    void Send(byte type, int steps, params float[] reading)
+    void SendReading(byte type, int steps, params float[] reading)
     {
         Send(type == 2 ? Phone : Second, Numbers(type, reading.Select(v => (int)Math.Round(v * 10000)).ToArray()));
         float[] received = reading.Select(v => (int)Math.Round(v * 10000) / 10000f).ToArray();
@@ -33,19 +33,19 @@ public class PuppetTests : StageTest
     public void TiltPicksTheSpeedBandAlongTheTurnedYaw()
     {
         // The first reading is the zero; the rest turn the puppet 90 degrees and tilt its roll.
-        Send(2, 1, 0.5f, 0, 0, 10, 0, 0);
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 40);
+        SendReading(2, 1, 0.5f, 0, 0, 10, 0, 0);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 40);
         Near(new Vector3(0, 90, 40), puppet.transform.localEulerAngles);
         Near(new Vector3(0, 0, -6), velocity);
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 12);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 12);
         Near(new Vector3(0, 0, -3), velocity);
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 40);
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 17);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 40);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 17);
         Near(new Vector3(0, 0, -4.5f), velocity);
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 0);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 0);
         Near(Vector3.zero, velocity);
 
-        Send(2, 8, 1.5f, 0, 0, 100, 0, 40);
+        SendReading(2, 8, 1.5f, 0, 0, 100, 0, 40);
         Send(Phone, 3, 1);
         Until(() => network.getHold(0) == 1);
         Player.Step();
@@ -58,13 +58,13 @@ public class PuppetTests : StageTest
     [Fact]
     public void TiltBandsStartAtTheirEdges()
     {
-        Send(2, 1, 0, 0, 0, 0, 0, 0);
+        SendReading(2, 1, 0, 0, 0, 0, 0, 0);
         // Roll drives sideways and pitch forwards; each edge is reached from 40 degrees.
         float[][] edges = { new[] { 20f, 1 }, new[] { 19.9f, 0.75f }, new[] { 15, 0.75f }, new[] { 14.9f, 0.5f }, new[] { 10, 0.5f }, new[] { 9.9f, 0 } };
         foreach (float[] edge in edges)
         {
-            Send(2, 8, 1, 0, 1, 0, -40, 40);
-            Send(2, 8, 1, 0, 1, 0, -edge[0], edge[0]);
+            SendReading(2, 8, 1, 0, 1, 0, -40, 40);
+            SendReading(2, 8, 1, 0, 1, 0, -edge[0], edge[0]);
             Near(new Vector3(6 * edge[1], 0, -6 * edge[1]), velocity);
         }
     }
@@ -72,10 +72,10 @@ public class PuppetTests : StageTest
     [Fact]
     public void ShakeJumpsAndLands()
     {
-        Send(2, 1, 0, 0, 0, 0, 0, 0);
-        Send(2, 5, 0, 14, 0, 0, 0, 0);
+        SendReading(2, 1, 0, 0, 0, 0, 0, 0);
+        SendReading(2, 5, 0, 14, 0, 0, 0, 0);
         Assert.True(puppet.transform.position.y > 1);
-        Send(2, 30, 0, 0, 0, 0, 0, 0);
+        SendReading(2, 30, 0, 0, 0, 0, 0, 0);
         Assert.Equal(0, puppet.transform.position.y);
         Assert.Equal(0, velocity.y);
     }
@@ -86,9 +86,9 @@ public class PuppetTests : StageTest
         Transform armL = puppet.transform.Find("Parts/Arm_RidingHoodL"), armR = puppet.transform.Find("Parts/Arm_RidingHoodR");
         Transform head = puppet.transform.Find("Parts/Heads/Head_RidingHood");
         Send(Second, Text(5, "Alice"));
-        Send(6, 1, 0, 0, 0, 0, 0, 0);
+        SendReading(6, 1, 0, 0, 0, 0, 0, 0);
         // A 30 degree yaw becomes 51, a 20 degree roll 34.
-        Send(6, 20, 0, 0, 0, 0, 30, 20);
+        SendReading(6, 20, 0, 0, 0, 0, 30, 20);
         for (byte setting = 0; setting <= 4; setting++)
         {
             Send(Second, 7, setting);

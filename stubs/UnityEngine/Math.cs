@@ -204,7 +204,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool Contains(Vector3 point)
+        internal bool Contains(Vector3 point)
         {
             return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
