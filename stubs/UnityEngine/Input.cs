@@ -66,7 +66,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             drawn.Add(new KeyValuePair<string, Rect>("button \"" + text + "\"", position));
-            return Event.current.type == EventType.MouseDown && Event.current.button == 0 && position.Contains(Event.current.mousePosition);
+            return Input.GetMouseButtonDown(0) && position.Contains(Event.current.mousePosition);
         }
 
         public static void Box(Rect position, string text, GUIStyle style = null)
