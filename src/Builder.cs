@@ -58,9 +58,18 @@ public class Builder : MonoBehaviour {
             else if (values.Length == 1)
             {
                 // A single value is a removal request for that slot; Destroy on an empty slot is
-                // passed null.
+                // passed null. The later puppets slide down one slot, as their players do in the
+                // network.
                 if (values[0] >= 0 && values[0] < puppetArray.Length)
+                {
                     Destroy(puppetArray[(int)values[0]]);
+                    for (int i = (int)values[0]; i < puppetArray.Length; i++)
+                    {
+                        puppetArray[i] = (i + 1 < puppetArray.Length) ? puppetArray[i + 1] : null;
+                        if (puppetArray[i] != null)
+                            puppetArray[i].GetComponent<Puppeteer>().id = i;
+                    }
+                }
             }
 		}
 	}

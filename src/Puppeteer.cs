@@ -8,7 +8,7 @@ using UnityEngine;
 public class Puppeteer : MonoBehaviour
 {
     //stock variables that are used to get the intial orientation.  Act as an OFFSET
-    int id;
+    public int id;
     UDPServer network;
     float[] startRot;
     float[] startVel;

@@ -229,6 +229,11 @@ public class UDPServer : MonoBehaviour {
 				for (int i = currentlyListening; i < numClients; i++) {		// slide each element down one spot in the array to remove this puppet
 					ipList[i] = (i + 1 < ipList.Length) ? ipList[i + 1] : null;
 					usernameArray[i] = (i + 1 < usernameArray.Length) ? usernameArray[i+1] : null;
+					motionData[i] = (i + 1 < motionData.Length) ? motionData[i + 1] : null;
+					holdArray[i] = (i + 1 < holdArray.Length) ? holdArray[i + 1] : (byte)0;
+					secondaryIpList[i] = (i + 1 < secondaryIpList.Length) ? secondaryIpList[i + 1] : null;
+					secondaryMotionData[i] = (i + 1 < secondaryMotionData.Length) ? secondaryMotionData[i + 1] : null;
+					secondarySetting[i] = (i + 1 < secondarySetting.Length) ? secondarySetting[i + 1] : 4;
 
 				}
 				numClients--;	// reduce number of clients by 1
