@@ -87,6 +87,7 @@ public class UDPServer : MonoBehaviour {
 				message = server.Receive(ref sender);		// "Receive" data and save it to message
 			} catch {
 				Debug.Log ("something broke");
+				continue;	// nothing was received, so there is no message to handle
 			}
 			Debug.Log ("message received");	// Debugging stuff
 
