@@ -47,10 +47,6 @@ public class UDPServer : MonoBehaviour {
 		
 		server = new UdpClient(port);           // Open up the socket.
 
-		// Start a thread for the asynchronous listening
-		listenThread = new Thread(new ThreadStart(listenForData));	//create and start thread to listen for data
-		listenThread.Start();	//start thread
-
 		motionData = new float[10][];	// create and start motiondata array used to store motion data for all puppets
 
 		// initialize secondary variables used for secondary control
@@ -66,6 +62,10 @@ public class UDPServer : MonoBehaviour {
 		buildQueue = new Queue();
 		ipList = new string[10];
 		secondaryIpList = new string[10];
+
+		// Start a thread for the asynchronous listening, once the arrays it fills are there
+		listenThread = new Thread(new ThreadStart(listenForData));	//create and start thread to listen for data
+		listenThread.Start();	//start thread
 	}
 
 	// Disable/close the socket connection, and abort thread when quit application
