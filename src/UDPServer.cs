@@ -59,7 +59,7 @@ public class UDPServer : MonoBehaviour {
 		// create and initialize other necessary arrays and queues
 		holdArray = new byte[10];
 		usernameArray = new string[10];
-		buildQueue = new Queue();
+		buildQueue = Queue.Synchronized(new Queue());	// the listener thread fills it while the main thread empties it
 		ipList = new string[10];
 		secondaryIpList = new string[10];
 
