@@ -193,7 +193,6 @@ public class StageControls : MonoBehaviour
 			// Projects the mouse onto the far clip plane so the spotlight aims at a point deep in
 			// the scene under the cursor.
 			cameraPos = myCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, myCamera.farClipPlane));
-			cameraPos -= spotlight.transform.position;
 			spotlight.transform.LookAt(cameraPos);
 		
 			// Each frame with scroll input widens or narrows the cone by 5 degrees. A fast scroll
