@@ -70,8 +70,8 @@ public class UDPServer : MonoBehaviour {
 
 	// Disable/close the socket connection, and abort thread when quit application
 	void OnApplicationQuit() {
-		listenThread.Abort();
-		server.Close ();
+		if (listenThread != null) listenThread.Abort();	// none were made if startServer never ran or failed
+		if (server != null) server.Close ();
 	}
 
 	//	Called when data is received from a device connected to the server.
