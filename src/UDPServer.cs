@@ -206,12 +206,12 @@ public class UDPServer : MonoBehaviour {
 					motionByte3 [i] = message [i + 13];
 					motionByte4 [i] = message [i + 17];
 					motionByte5 [i] = message [i + 21];
-					motion [0] = bytesToInt (motionByte0) / (float)DECIMALS;	// convert the bytes to floats andDIVIDE by DECIMALS
-					motion [1] = bytesToInt (motionByte1) / (float)DECIMALS;	// in order to restore decimals and return to void domain
-					motion [2] = bytesToInt (motionByte2) / (float)DECIMALS;
-					motion [3] = bytesToInt (motionByte3) / (float)DECIMALS;
-					motion [4] = bytesToInt (motionByte4) / (float)DECIMALS;
-					motion [5] = bytesToInt (motionByte5) / (float)DECIMALS;
+					motion [0] = bytesToInt (motionByte0) / DECIMALS;	// convert the bytes to floats and DIVIDE by DECIMALS
+					motion [1] = bytesToInt (motionByte1) / DECIMALS;	// in order to restore decimals and return to void domain
+					motion [2] = bytesToInt (motionByte2) / DECIMALS;
+					motion [3] = bytesToInt (motionByte3) / DECIMALS;
+					motion [4] = bytesToInt (motionByte4) / DECIMALS;
+					motion [5] = bytesToInt (motionByte5) / DECIMALS;
 				}
 				motionData[currentlyListening] = motion;	// store this data in the right spot in the array
 				Debug.Log ("queued motion data");
@@ -258,12 +258,12 @@ public class UDPServer : MonoBehaviour {
 					secondaryMotionByte3 [i] = message [i + 13];
 					secondaryMotionByte4 [i] = message [i + 17];
 					secondaryMotionByte5 [i] = message [i + 21];
-					secondaryMotion [0] = bytesToInt (secondaryMotionByte0) / (float)DECIMALS;	// convert the bytes to floats and DIVIDE by DECIMALS
-					secondaryMotion [1] = bytesToInt (secondaryMotionByte1) / (float)DECIMALS;	// in order to restore decimals and return to void domain
-					secondaryMotion [2] = bytesToInt (secondaryMotionByte2) / (float)DECIMALS;
-					secondaryMotion [3] = bytesToInt (secondaryMotionByte3) / (float)DECIMALS;
-					secondaryMotion [4] = bytesToInt (secondaryMotionByte4) / (float)DECIMALS;
-					secondaryMotion [5] = bytesToInt (secondaryMotionByte5) / (float)DECIMALS;
+					secondaryMotion [0] = bytesToInt (secondaryMotionByte0) / DECIMALS;	// convert the bytes to floats and DIVIDE by DECIMALS
+					secondaryMotion [1] = bytesToInt (secondaryMotionByte1) / DECIMALS;	// in order to restore decimals and return to void domain
+					secondaryMotion [2] = bytesToInt (secondaryMotionByte2) / DECIMALS;
+					secondaryMotion [3] = bytesToInt (secondaryMotionByte3) / DECIMALS;
+					secondaryMotion [4] = bytesToInt (secondaryMotionByte4) / DECIMALS;
+					secondaryMotion [5] = bytesToInt (secondaryMotionByte5) / DECIMALS;
 				}
 				Debug.Log (currentlyListening);
 				secondaryMotionData[currentlyListening] = secondaryMotion;		// store this data in the right spot in the array
