@@ -284,14 +284,14 @@ public class UDPServer : MonoBehaviour {
 	}
 
 	// convert bytes to integers
-	private int bytesToInt(byte[] test) {
+	private int bytesToInt(byte[] bytes) {
 
 		int mask = 0xff;	// set up mask to make shift work
 		int result = 0;
 		int index = 0;
 
 		for (int i = 3; i >= 0; i--) {	// for every element in the original byte[]
-			result = result | ((test[index] & mask)<<(i*8));	// shift by 8 each time to convert to int
+			result = result | ((bytes[index] & mask)<<(i*8));	// shift by 8 each time to convert to int
 			index++;
 		}
 		return result;
