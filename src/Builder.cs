@@ -13,15 +13,15 @@ public class Builder : MonoBehaviour {
     //quick and dirty hopefully fixed for v2
     GameObject[] puppetArray;
 	public GameObject RidingHoodPrefab, WolfPrefab, GrandmaPrefab, HunterPrefab;
-    private String[] ID;
+    private String[] characterNames;
     private GameObject[] bodies;
 	// Use this for initialization
 	void Start () {
 		// Ten slots, so player ids 0 to 9 are the only ones that can hold a puppet.
 		puppetArray = new GameObject[10];
-        ID = new String[] {"RidingHood", "Wolf", "Grandma", "Hunter"};
-        // The part index picks from ID for heads, arms and legs, and from bodies for the body, so
-        // both arrays must stay in the same order.
+        characterNames = new String[] {"RidingHood", "Wolf", "Grandma", "Hunter"};
+        // The part index picks from characterNames for heads, arms and legs, and from bodies for
+        // the body, so both arrays must stay in the same order.
         bodies = new GameObject[] { RidingHoodPrefab, WolfPrefab, GrandmaPrefab, HunterPrefab };
         network.startServer(4444);
 	}
@@ -76,32 +76,32 @@ public class Builder : MonoBehaviour {
 
     private bool validParts(int body, int head, int arms, int legs)
     {
-        // Heads, arms and legs are bounded by ID rather than bodies, since they are looked up by
-        // name.
+        // Heads, arms and legs are bounded by characterNames rather than bodies, since they are
+        // looked up by name.
         return body >= 0 && body < bodies.Length
-            && head >= 0 && head < ID.Length
-            && arms >= 0 && arms < ID.Length
-            && legs >= 0 && legs < ID.Length;
+            && head >= 0 && head < characterNames.Length
+            && arms >= 0 && arms < characterNames.Length
+            && legs >= 0 && legs < characterNames.Length;
     }
 
     /// <summary>
-    /// Each chosen part is found by a name built from its ID entry, so the prefab child names must
-    /// follow the Arm_&lt;name&gt;L, Arm_&lt;name&gt;R, Head_&lt;name&gt; and Legs_&lt;name&gt;
-    /// pattern.
+    /// Each chosen part is found by a name built from its characterNames entry, so the prefab child
+    /// names must follow the Arm_&lt;name&gt;L, Arm_&lt;name&gt;R, Head_&lt;name&gt; and
+    /// Legs_&lt;name&gt; pattern.
     /// </summary>
     public GameObject buildPuppet(int id, int body, int head, int arms, int legs)
     {
         GameObject puppet = (GameObject)Instantiate(bodies[body], Vector3.zero, Quaternion.identity);
         // The arm and head transforms are handed to the puppet before any part is hidden.
-        puppet.GetComponent<Puppeteer>().setup(id, network, puppet.transform.Find("Parts/Arm_"+ID[arms]+"L"), puppet.transform.Find("Parts/Arm_" + ID[arms] + "R"), puppet.transform.Find("Parts/Heads/Head_" + ID[head]));
+        puppet.GetComponent<Puppeteer>().setup(id, network, puppet.transform.Find("Parts/Arm_"+characterNames[arms]+"L"), puppet.transform.Find("Parts/Arm_" + characterNames[arms] + "R"), puppet.transform.Find("Parts/Heads/Head_" + characterNames[head]));
         // Everything under Parts is switched off first, so only the four chosen parts end up
         // active.
         puppet.transform.Find("Parts").gameObject.SetActiveRecursively(false);
         puppet.transform.Find("BodyCollider/DressColliders").gameObject.SetActiveRecursively(false);
-        puppet.transform.Find("Parts/Arm_" + ID[arms] + "L").gameObject.SetActiveRecursively(true);
-        puppet.transform.Find("Parts/Arm_" + ID[arms] + "R").gameObject.SetActiveRecursively(true);
-        puppet.transform.Find("Parts/Heads/Head_" + ID[head]).gameObject.SetActiveRecursively(true);
-        puppet.transform.Find("Parts/Legs_" + ID[legs]).gameObject.SetActiveRecursively(true);
+        puppet.transform.Find("Parts/Arm_" + characterNames[arms] + "L").gameObject.SetActiveRecursively(true);
+        puppet.transform.Find("Parts/Arm_" + characterNames[arms] + "R").gameObject.SetActiveRecursively(true);
+        puppet.transform.Find("Parts/Heads/Head_" + characterNames[head]).gameObject.SetActiveRecursively(true);
+        puppet.transform.Find("Parts/Legs_" + characterNames[legs]).gameObject.SetActiveRecursively(true);
         return puppet;
     }
 }
