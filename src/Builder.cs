@@ -35,7 +35,7 @@ public class Builder : MonoBehaviour {
             {
                 // Casting truncates, so an id such as 3.7 lands in slot 3, and one between -1 and
                 // 0 also lands in slot 0.
-                if (values[0] >= 0 && values[0] < 10 && validParts((int)values[1], (int)values[2], (int)values[3], (int)values[4]))
+                if (values[0] >= 0 && values[0] < puppetArray.Length && validParts((int)values[1], (int)values[2], (int)values[3], (int)values[4]))
                 {
                     if (puppetArray[(int)values[0]] == null)
                     {
@@ -48,7 +48,7 @@ public class Builder : MonoBehaviour {
                         puppetArray[(int)values[0]] = buildPuppet((int)values[0], (int)values[1], (int)values[2], (int)values[3], (int)values[4]);
                     }
                 }
-                else if (values[0] >= 10)
+                else if (values[0] >= puppetArray.Length)
                 {
                     // Requests with bad part indices and a valid id are dropped without a log
                     // line.
