@@ -107,7 +107,7 @@ public class StageControls : MonoBehaviour
 	/// <summary>
 	/// Control bar page: 0 is sound, 1 is light, 2 is stage. It starts on the stage page.
 	/// </summary>
-	private int buttonCount = 2;
+	private int barPage = 2;
 	
 	void Start()
 	{
@@ -411,20 +411,20 @@ public class StageControls : MonoBehaviour
 		if (GUI.Button(new Rect(bg.x+65, bg.y, 20, 25), string.Empty, upArrowButtonStyle) ||
 			( Event.current.type == EventType.KeyUp && Event.current.keyCode == KeyCode.UpArrow) )
 		{
-			if(buttonCount == 2){
-				buttonCount = 0;
+			if(barPage == 2){
+				barPage = 0;
 			}else{
-				buttonCount += 1;
+				barPage += 1;
 			}
 		}
 		
 		if (GUI.Button(new Rect(bg.x+65, bg.y+25, 20, 25), string.Empty, downArrowButtonStyle) ||
 			( Event.current.type == EventType.KeyUp && Event.current.keyCode == KeyCode.DownArrow) ) 
 		{
-			if(buttonCount == 0){
-				buttonCount = 2;
+			if(barPage == 0){
+				barPage = 2;
 			}else{
-				buttonCount -= 1;
+				barPage -= 1;
 			}
 		}
 		// Opening the menu from the bar closes the other overlays but leaves the spotlight as it
@@ -437,7 +437,7 @@ public class StageControls : MonoBehaviour
 		}
 		
 		//soundboard
-		if(buttonCount == 0){
+		if(barPage == 0){
 		
 			GUI.Label(new Rect(bg.x+85, bg.y+5, 60, 40), "Sound", categoryLabel);
 			// Buttons are 45 px apart starting at x+150. The keys 1 to 9 map to the buttons in
@@ -484,7 +484,7 @@ public class StageControls : MonoBehaviour
 			}
 		}
 		//Light buttons
-		if(buttonCount == 1){
+		if(barPage == 1){
 		
 			GUI.Label(new Rect(bg.x+85, bg.y+5, 60, 40), "Light", categoryLabel);
 			
@@ -575,7 +575,7 @@ public class StageControls : MonoBehaviour
 			
 		}
 		//Stage Controls
-		if(buttonCount == 2){
+		if(barPage == 2){
 			GUI.Label(new Rect(bg.x+85, bg.y+5, 60, 40), "Stage", categoryLabel);
 			
 			if (GUI.Button(new Rect(bg.x+150, bg.y+bg.height-45, 40, 40), "1", curtainButton)  || ( Event.current.type == EventType.KeyUp && Event.current.keyCode == KeyCode.Alpha1) )
