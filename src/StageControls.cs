@@ -100,7 +100,7 @@ public class StageControls : MonoBehaviour
 	/// </summary>
 	int curtainState = 4;
 	
-	private Vector3 cameraPos = new Vector3(0.0f,0.0f,0.0f);
+	private Vector3 spotTarget = new Vector3(0.0f,0.0f,0.0f);
 	
 	private bool mainOn = true;
 	
@@ -192,8 +192,8 @@ public class StageControls : MonoBehaviour
 		if(!mainOn){
 			// Projects the mouse onto the far clip plane so the spotlight aims at a point deep in
 			// the scene under the cursor.
-			cameraPos = myCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, myCamera.farClipPlane));
-			spotlight.transform.LookAt(cameraPos);
+			spotTarget = myCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, myCamera.farClipPlane));
+			spotlight.transform.LookAt(spotTarget);
 		
 			// Each frame with scroll input widens or narrows the cone by 5 degrees. A fast scroll
 			// over several frames changes it by several steps.
